@@ -50,24 +50,24 @@ namespace PodcastDownloader
                 // case to appear in the log.
                 switch (Event.Kind)
                 {
-                    case ManagerEventKind.DownloadFileQueueSuccess:
+                    case ManagerEventKind.FileDownloadQueued:
                         return "File download queued.";
-                    case ManagerEventKind.FileAvailableToSync:
+                    case ManagerEventKind.SyncFileAvailable:
                         return "File available to sync.";
-                    case ManagerEventKind.Start: return "Podcast manager started.";
-                    case ManagerEventKind.Stop: return "Podcast manager stopped.";
+                    case ManagerEventKind.Started: return "Podcast manager started.";
+                    case ManagerEventKind.Stopped: return "Podcast manager stopped.";
                     case ManagerEventKind.FatalError: return "!! Fatal Error !!";
                     // Error and Warning append Event.Error; a null error leaves just the prefix
                     // text.
                     case ManagerEventKind.Error: return "Error: " + Event.Error;
                     case ManagerEventKind.Warning: return "Warning: " + Event.Error;
-                    case ManagerEventKind.DownloadFileStart: return "Downloading file";
-                    case ManagerEventKind.DownloadFileSuccess: return "Downloaded file";
-                    case ManagerEventKind.Log: return Event.Message;
+                    case ManagerEventKind.FileDownloading: return "Downloading file";
+                    case ManagerEventKind.FileDownloaded: return "Downloaded file";
+                    case ManagerEventKind.SyncStarted: return Event.Message;
                     case ManagerEventKind.SyncFileSuccess: return "Sync file success";
                     case ManagerEventKind.SyncFileFailure: return "Sync file failure";
-                    case ManagerEventKind.SyncJobComplete: return "Sync job completed successfully";
-                    case ManagerEventKind.SyncJobAborted: return "Sync job aborted.";
+                    case ManagerEventKind.SyncFinishedSuccess: return "Sync job completed successfully";
+                    case ManagerEventKind.SyncFinishedFailure: return "Sync job aborted.";
                     default: return string.Empty;
                 }
             }

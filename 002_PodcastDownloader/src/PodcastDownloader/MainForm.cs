@@ -123,8 +123,8 @@ namespace PodcastDownloader
 
             // Progress and tick events arrive often, so they are kept out of the log to stop it
             // filling with noise.
-            if (e.Kind != ManagerEventKind.DownloadProgressChanged &&
-                e.Kind != ManagerEventKind.Tick)
+            if (e.Kind != ManagerEventKind.FileDownloadingProgress &&
+                e.Kind != ManagerEventKind.Idle)
             {
                 _log.Add(new LogMessage(e));
                 // Caps memory and grid size: once the log passes 5000 entries it is emptied
@@ -135,7 +135,7 @@ namespace PodcastDownloader
                 }
             }
 
-            if (e.Kind == ManagerEventKind.FeedDownloadComplete)
+            if (e.Kind == ManagerEventKind.SyncFileAvailable)
             {
                 EpisodeModel em = new EpisodeModel(e.Episode);
                 // Contains relies on EpisodeModel equality, so a repeated completion for the same
@@ -150,7 +150,7 @@ namespace PodcastDownloader
                 _sync.Remove(new EpisodeModel(e.Episode));
 
             }
-            else if (e.Kind == ManagerEventKind.SyncEnd)
+            else if (e.Kind == ManagerEventKind.SyncFinishedSuccess)
             {
                 // Whatever is still listed when a sync ends is dropped, including files that
                 // failed, so the sync list only holds episodes downloaded since the last sync.
@@ -162,8 +162,8 @@ namespace PodcastDownloader
             _syncStatusLabel.Text = string.Format("Sync {0}", _sync.Count);
             _downloadStatusLabel.Text = string.Format("Download {0}", _download.Count);
 
-            if (e.Kind == ManagerEventKind.DownloadProgressChanged ||
-                e.Kind == ManagerEventKind.FeedDownloadStart)
+            if (e.Kind == ManagerEventKind.FileDownloadingProgress ||
+                e.Kind == ManagerEventKind.FileDownloading)
             {
                 // Episode is null for some downloads, so the file URI is shown instead.
                 string episodeName =
@@ -205,8 +205,8 @@ namespace PodcastDownloader
                                                            : episodeName.Substring(0, 25) + "..." +
                                                              episodeName.Substring(episodeName.Length - 1 - 25));
             }
-            else if (e.Kind == ManagerEventKind.DownloadDataCompleted ||
-                     e.Kind == ManagerEventKind.DownloadCancel)
+            else if (e.Kind == ManagerEventKind.FileDownloaded ||
+                     e.Kind == ManagerEventKind.FileDownloadCanceled)
             {
                 _currentDownloadStatusLabel.Visible = false;
                 _cancelDownloadButton.Visible = false; //no cancel
@@ -221,7 +221,7 @@ namespace PodcastDownloader
                                   e.TimeUntilNextFeedUpdate.Value.Seconds);
             }
             
-            if (e.Kind == ManagerEventKind.DownloadStart)
+            if (e.Kind == ManagerEventKind.FileDownloadQueued)
             {
                 // DownloadMessage entries are matched by FileName, so a new message built from the
                 // same URI is found by Contains and Remove.
@@ -230,9 +230,9 @@ namespace PodcastDownloader
                 {
                     _download.Add(dm);
                 }
-            } else if (e.Kind == ManagerEventKind.DownloadCancel ||
-                    e.Kind==ManagerEventKind.DownloadDataCompleted ||
-                    e.Kind == ManagerEventKind.FeedDownloadComplete)
+            } else if (e.Kind == ManagerEventKind.FileDownloadCanceled ||
+                    e.Kind==ManagerEventKind.FileDownloaded ||
+                    e.Kind == ManagerEventKind.SyncFileAvailable)
             {
                 _download.Remove(new DownloadMessage{FileName = e.File.OriginalString});
             }
@@ -240,7 +240,7 @@ namespace PodcastDownloader
             // The download strip is shown only while at least one download is listed.
             _downloadStatusStrip.Visible = _download.Count > 0;
 
-            if (e.Kind == ManagerEventKind.FeedDownloadStart)
+            if (e.Kind == ManagerEventKind.FileDownloading)
             {
                 //set up download progress bar
                 _downloadProgressBar.Minimum = 0;
@@ -249,19 +249,19 @@ namespace PodcastDownloader
                 _downloadProgressBar.Maximum = 100;
                 _downloadProgressBar.Step = 1;
                 _downloadProgressBar.Visible = true;
-            } else if (e.Kind == ManagerEventKind.DownloadProgressChanged)
+            } else if (e.Kind == ManagerEventKind.FileDownloadingProgress)
             {
                 _downloadProgressBar.Value = e.DownloadPercentComplete;
                 _downloadProgressBar.Visible = true;
-            } else if (e.Kind == ManagerEventKind.DownloadCancel ||
-                       e.Kind == ManagerEventKind.DownloadDataCompleted)
+            } else if (e.Kind == ManagerEventKind.FileDownloadCanceled ||
+                       e.Kind == ManagerEventKind.FileDownloaded)
             {
                 _downloadProgressBar.Value = 100;
                 _downloadProgressBar.Visible = false;
             }
 
 
-            if (e.Kind == ManagerEventKind.SyncStart)
+            if (e.Kind == ManagerEventKind.SyncStarted)
             {
                 // Counters restart for each sync run. They live in the designer file and are only
                 // used by this handler.
@@ -278,7 +278,7 @@ namespace PodcastDownloader
                 _syncStatusStrip.Visible = true;
 
             }
-            else if (e.Kind == ManagerEventKind.SyncFileBegin)
+            else if (e.Kind == ManagerEventKind.SyncFileStarted)
             {
                 _syncProgressLabel.Text = 
                     string.Format("Synced {0}    Failed {1}     Copying '{2}' to {3}...", _syncFileSuccess, _syncFileFail, e.Episode.Title,
@@ -291,7 +291,7 @@ namespace PodcastDownloader
                 _syncProgressLabel.Text = 
                     string.Format("Synced {0}    Failed {1}", _syncFileSuccess, _syncFileFail);
             }
-            else if (e.Kind == ManagerEventKind.SyncFileFail)
+            else if (e.Kind == ManagerEventKind.SyncFileFailure)
             {
                 _syncFileFail++;
                 _syncProgressBar.Value = e.SyncPercentComplete;
@@ -299,25 +299,25 @@ namespace PodcastDownloader
                     string.Format("Synced {0}    Failed {1}", _syncFileSuccess, _syncFileFail);
 
             }
-            else if (e.Kind == ManagerEventKind.SyncEnd || e.Kind == ManagerEventKind.SyncCancel)
+            else if (e.Kind == ManagerEventKind.SyncFinishedSuccess || e.Kind == ManagerEventKind.SyncFinishedFailure)
             {
                 _syncProgressBar.Value = 100;
                 _syncProgressLabel.Text = string.Format("Synced {0}    Failed {1}", _syncFileSuccess, _syncFileFail);
             }
 
-            if (e.Kind == ManagerEventKind.UpdateFeedsStart ||
-                e.Kind == ManagerEventKind.SyncStart)
+            if (e.Kind == ManagerEventKind.UpdateFeedsStarted ||
+                e.Kind == ManagerEventKind.SyncStarted)
             {
                 // Feed updates and syncs share one overall bar, and each starts it again at zero.
                 _overallProgressBar.Minimum = 0;
                 _overallProgressBar.Maximum = 100;
                 _overallProgressBar.Value = 0;
             }
-            else if (e.Kind == ManagerEventKind.UpdateFeedsProgressChanged)
+            else if (e.Kind == ManagerEventKind.UpdateFeedsProgress)
             {
                 _overallProgressBar.Value = e.UpdateFeedsPercentComplete;
             }
-            else if (e.Kind == ManagerEventKind.UpdateFeedsEnd)
+            else if (e.Kind == ManagerEventKind.UpdateFeedsFinished)
             {
                 _overallProgressBar.Value = 100;    
             }
