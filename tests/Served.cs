@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Concurrent;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -49,10 +50,16 @@ namespace PodcastTests
                 title, fileName, new Uri(Path.Combine(Folder, fileName)), type);
         }
 
+        /// <summary>
+        /// Writes a feed with a cover picture.
+        /// </summary>
         public Uri Feed(string fileName, string title, params string[] items)
         {
             var path = Path.Combine(Folder, fileName);
-            File.WriteAllText(path, string.Format("<rss version='2.0'><channel><title>{0}</title>{1}</channel></rss>", title, string.Concat(items)));
+            using (var cover = new Bitmap(30, 20))
+                cover.Save(path + ".png");
+            File.WriteAllText(path, string.Format("<rss version='2.0'><channel><title>{0}</title><image><url>{1}</url></image>{2}</channel></rss>",
+                title, new Uri(path + ".png"), string.Concat(items)));
             return new Uri(path);
         }
 

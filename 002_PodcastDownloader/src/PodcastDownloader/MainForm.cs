@@ -57,14 +57,18 @@ namespace PodcastDownloader
             _podcastBinder.DataSource = _podcasts;
             _podcastBinder.RaiseListChangedEvents = true;
 
+            // An image column of its own shows the cover, where Mono would generate a text column.
+            _feedGrid.Columns.Add(new DataGridViewImageColumn { Name = "Image", DataPropertyName = "Image" });
             _feedGrid.DataSource = _podcastBinder;
             // Each feed row is at least 100 pixels high.
             _feedGrid.RowTemplate.MinimumHeight = 100;
 
-            _episodeGrid.DataSource = _podcastBinder;
-            // With DataMember set to "Episodes", the episode grid follows the current row of the
-            // shared feed binder, so selecting a feed shows that feed's episodes.
-            _episodeGrid.DataMember = "Episodes";
+            // The episode grid is bound anew to the Episodes of the feed binder's current row, so
+            // selecting a feed shows that feed's episodes, in columns made for them. Mono raises
+            // only PositionChanged when the first feed arrives.
+            EventHandler showEpisodes = (sender, e) => _episodeGrid.DataSource = _podcastBinder.Current == null ? null : ((FeedModel)_podcastBinder.Current).Episodes;
+            _podcastBinder.CurrentChanged += showEpisodes;
+            _podcastBinder.PositionChanged += showEpisodes;
 
             _manager.Changed += _manager_Changed;
             _manager.FeedInfoChanged += _manager_FeedInfoChanged;

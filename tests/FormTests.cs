@@ -1,0 +1,78 @@
+using System;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using PodcastDownloader;
+using UnnamedPodcastLibrary;
+using Xunit;
+
+namespace PodcastTests
+{
+    public class FormTests : IDisposable
+    {
+        const string Folder = "/tmp/PodcastTests/Form";
+        readonly MainForm _form;
+
+        public FormTests()
+        {
+            if (Directory.Exists(Folder))
+                Directory.Delete(Folder, true);
+            _form = new MainForm();
+            _form.Show();
+        }
+
+        public void Dispose()
+        {
+            _form.Dispose();
+        }
+
+        T Field<T>(string name)
+        {
+            return (T)typeof(MainForm).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(_form);
+        }
+
+        void WaitFor(Func<bool> condition)
+        {
+            Served.WaitFor(() => { Application.DoEvents(); return condition(); });
+        }
+
+        [Fact]
+        public void StartLogsThatTheManagerStarted()
+        {
+            var log = Field<DataGridView>("_logGrid");
+            WaitFor(() => log.Rows.Count > 0);
+            Assert.Equal("Podcast manager started.", log.Rows[0].Cells["Text"].Value);
+        }
+    
+        [Fact]
+        public void SelectedFeedShowsItsEpisodesAndDownloadsOne()
+        {
+            using (var served = new Served())
+            {
+                var manager = Field<Manager>("_manager");
+                manager.AddFeed(served.Feed("a.xml", "Alpha", served.Item("Alpha 2", "audio/mpeg", "a2.mp3"), served.Item("Alpha 1", "audio/mpeg", "a1.mp3")));
+                manager.AddFeed(served.Feed("b.xml", "Beta", served.Item("Beta 3", "audio/mpeg", "b3.mp3"), served.Item("Beta 2", "audio/mpeg", "b2.mp3"), served.Item("Beta 1", "audio/mpeg", "b1.mp3")));
+                var feeds = Field<DataGridView>("_feedGrid");
+                var episodes = Field<DataGridView>("_episodeGrid");
+                WaitFor(() => feeds.Rows.Count == 2 && feeds.Rows.Cast<DataGridViewRow>().All(row => row.Cells["Image"].Value is Image));
+                Assert.IsType<DataGridViewImageColumn>(feeds.Columns["Image"]);
+
+                var beta = feeds.Rows.Cast<DataGridViewRow>().Single(row => "Beta".Equals(row.Cells["Title"].Value));
+                feeds.CurrentCell = beta.Cells["Title"];
+                WaitFor(() => episodes.Rows.Count == 3);
+                Assert.Equal(new[] { "Title" }, episodes.Columns.Cast<DataGridViewColumn>().Where(column => column.Visible).Select(column => column.Name));
+                Assert.Equal(new[] { "Beta 3", "Beta 2", "Beta 1" }, episodes.Rows.Cast<DataGridViewRow>().Select(row => row.Cells["Title"].Value));
+
+                episodes.ClearSelection();
+                episodes.Rows[2].Cells["Title"].Selected = true;
+                Field<ToolStripMenuItem>("_downloadEpisodeMenuItem").PerformClick();
+
+                var sync = Field<DataGridView>("_syncGrid");
+                WaitFor(() => sync.Rows.Cast<DataGridViewRow>().Any(row => "Beta 1".Equals(row.Cells["Title"].Value)));
+                Assert.True(File.Exists(Path.Combine(Folder, "Data", "Beta", "Beta 1.mp3")));
+            }
+        }
+    }
+}
