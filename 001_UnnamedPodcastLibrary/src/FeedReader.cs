@@ -63,7 +63,7 @@ namespace UnnamedPodcastLibrary
 					FeedTitle = feedTitle,
 					Description = item.Element("description") != null && item.Element("description").Value != null ? item.Element("description").Value : string.Empty,
 					FileSize = GetEnclosureLength(item.Element("enclosure")),
-					FileType = item.Element("type") == null ? "" : item.Element("type").Value
+					FileType = item.Element("enclosure").Attribute("type") == null ? "" : item.Element("enclosure").Attribute("type").Value
 				};
 		}
 
