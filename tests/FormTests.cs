@@ -38,6 +38,33 @@ namespace PodcastTests
             Served.WaitFor(() => { Application.DoEvents(); return condition(); });
         }
 
+        /// <summary>
+        /// Answers the next modal dialog over the main window once it shows.
+        /// </summary>
+        void Answer(Action<Form> answer)
+        {
+            var timer = new Timer { Interval = 50 };
+            timer.Tick += (sender, e) =>
+            {
+                var dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(form => form != _form && form.Visible);
+                if (dialog == null)
+                    return;
+                timer.Dispose();
+                answer(dialog);
+            };
+            timer.Start();
+        }
+
+        void AddPodcast(string answer)
+        {
+            Answer(dialog =>
+            {
+                dialog.Controls.OfType<TextBox>().Single().Text = answer;
+                dialog.Controls.OfType<Button>().Single(button => button.Text == "OK").PerformClick();
+            });
+            Field<ToolStripMenuItem>("_addPodcastMenuItem").PerformClick();
+        }
+
         [Fact]
         public void StartLogsThatTheManagerStarted()
         {
@@ -73,6 +100,54 @@ namespace PodcastTests
                 WaitFor(() => sync.Rows.Cast<DataGridViewRow>().Any(row => "Beta 1".Equals(row.Cells["Title"].Value)));
                 Assert.True(File.Exists(Path.Combine(Folder, "Data", "Beta", "Beta 1.mp3")));
             }
+        }
+
+        [Fact]
+        public void AddAndAddFromClipboardSubscribeToWellFormedUrlsOnly()
+        {
+            using (var served = new Served())
+            {
+                var feeds = Field<DataGridView>("_feedGrid");
+                AddPodcast("");
+                AddPodcast("not a feed");
+                AddPodcast(served.Feed("a.xml", "Alpha", served.Item("Alpha 1", "audio/mpeg", "a1.mp3")).AbsoluteUri);
+                WaitFor(() => feeds.Rows.Cast<DataGridViewRow>().Any(row => "Alpha".Equals(row.Cells["Title"].Value)));
+
+                var fromClipboard = Field<ToolStripMenuItem>("_addPodcastFromClipboardMenuItem");
+                var feed = served.Feed("b.xml", "Beta", served.Item("Beta 1", "audio/mpeg", "b1.mp3")).AbsoluteUri;
+                Clipboard.SetText(feed);
+                Field<ToolStripMenuItem>("testToolStripMenuItem").ShowDropDown();
+                Assert.True(fromClipboard.Visible);
+                Assert.Equal(string.Format("Add from Clipboard: '{0}'", feed), fromClipboard.Text);
+                fromClipboard.PerformClick();
+                WaitFor(() => feeds.Rows.Cast<DataGridViewRow>().Any(row => "Beta".Equals(row.Cells["Title"].Value)));
+                Assert.Equal(2, feeds.Rows.Count);
+            }
+        }
+
+        [Fact]
+        public void OptionsChangeTheRunningManagerAndClose()
+        {
+            var manager = Field<Manager>("_manager");
+            var label = Field<ToolStripStatusLabel>("_nextFeedUpdateStatusLabel");
+            Form options = null;
+            object shown = null;
+            Answer(dialog =>
+            {
+                options = dialog;
+                var grid = dialog.Controls.Find("_optionsGrid", true).OfType<PropertyGrid>().Single();
+                shown = grid.SelectedObject;
+                var feedCheckMinutes = grid.SelectedGridItem.Parent.GridItems["FeedCheckMinutes"];
+                feedCheckMinutes.PropertyDescriptor.SetValue(grid.SelectedObject, 5);
+                dialog.Controls.Find("_closeButton", true).OfType<Button>().Single().PerformClick();
+            });
+
+            Field<ToolStripMenuItem>("optionsToolStripMenuItem1").PerformClick();
+
+            Assert.Same(manager, shown);
+            Assert.False(options.Visible);
+            Assert.Equal(5, manager.FeedCheckMinutes);
+            WaitFor(() => label.Text.StartsWith("Update 4m"));
         }
     }
 }

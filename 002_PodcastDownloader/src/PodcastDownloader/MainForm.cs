@@ -330,6 +330,13 @@ namespace PodcastDownloader
 
         private void _addPodcastMenuItem_Click(object sender, EventArgs e)
         {
+            // Cancel gives an empty answer; like the clipboard item, only a well-formed absolute
+            // URI is added.
+            string feed = Microsoft.VisualBasic.Interaction.InputBox("Feed URL:", "Add Podcast");
+            if (Uri.IsWellFormedUriString(feed, UriKind.Absolute))
+            {
+                _manager.AddFeed(new Uri(feed));
+            }
         }
 
         private void _addPodcastFromClipboardMenuItem_Click(object sender, EventArgs e)
@@ -477,6 +484,10 @@ namespace PodcastDownloader
         
         private void optionsToolStripMenuItem1_Click(object sender, EventArgs e)
         {
+            using (OptionsForm options = new OptionsForm(_manager))
+            {
+                options.ShowDialog(this);
+            }
         }
     }
 }

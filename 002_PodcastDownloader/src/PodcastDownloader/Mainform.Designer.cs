@@ -47,6 +47,7 @@ namespace PodcastDownloader
             this._addPodcastFromClipboardMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this._importFromOpmlMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.exportSubscriptionsToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.optionsToolStripMenuItem1 = new System.Windows.Forms.ToolStripMenuItem();
             this._syncTab = new System.Windows.Forms.TabPage();
             this._syncGrid = new System.Windows.Forms.DataGridView();
             this._downloadTab = new System.Windows.Forms.TabPage();
@@ -196,7 +197,7 @@ namespace PodcastDownloader
             this._nextFeedUpdateStatusLabel.AutoSize = false;
             this._nextFeedUpdateStatusLabel.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Text;
             this._nextFeedUpdateStatusLabel.Name = "_nextFeedUpdateStatusLabel";
-            this._nextFeedUpdateStatusLabel.Size = new System.Drawing.Size(82, 17);
+            this._nextFeedUpdateStatusLabel.Size = new System.Drawing.Size(140, 17);
             this._nextFeedUpdateStatusLabel.Text = "<< update >>";
             // 
             // _downloadStatusLabel
@@ -254,7 +255,8 @@ namespace PodcastDownloader
             this._addPodcastMenuItem,
             this._addPodcastFromClipboardMenuItem,
             this._importFromOpmlMenuItem,
-            this.exportSubscriptionsToolStripMenuItem});
+            this.exportSubscriptionsToolStripMenuItem,
+            this.optionsToolStripMenuItem1});
             this.testToolStripMenuItem.Name = "testToolStripMenuItem";
             this.testToolStripMenuItem.Size = new System.Drawing.Size(66, 20);
             this.testToolStripMenuItem.Text = "Podcasts";
@@ -302,6 +304,13 @@ namespace PodcastDownloader
             this.exportSubscriptionsToolStripMenuItem.Size = new System.Drawing.Size(279, 22);
             this.exportSubscriptionsToolStripMenuItem.Text = "Export...";
             this.exportSubscriptionsToolStripMenuItem.Click += new System.EventHandler(this.exportSubscriptionsToolStripMenuItem_Click);
+            // 
+            // optionsToolStripMenuItem1
+            // 
+            this.optionsToolStripMenuItem1.Name = "optionsToolStripMenuItem1";
+            this.optionsToolStripMenuItem1.Size = new System.Drawing.Size(279, 22);
+            this.optionsToolStripMenuItem1.Text = "Options...";
+            this.optionsToolStripMenuItem1.Click += new System.EventHandler(this.optionsToolStripMenuItem1_Click);
             // 
             // _syncTab
             // 
@@ -470,6 +479,7 @@ namespace PodcastDownloader
         private System.Windows.Forms.DataGridView _episodeGrid;
         private System.Windows.Forms.ToolStripProgressBar _overallProgressBar;
         private System.Windows.Forms.ToolStripMenuItem exportSubscriptionsToolStripMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem optionsToolStripMenuItem1;
         private System.Windows.Forms.ContextMenuStrip _episodeGridContextMenu;
         private System.Windows.Forms.ToolStripMenuItem _downloadEpisodeMenuItem;
         private System.Windows.Forms.ToolStripSplitButton _cancelDownloadButton;

@@ -15,9 +15,10 @@ namespace PodcastDownloader
         private Panel _buttonPanel;
         private Button _closeButton;
 
-        public OptionsForm()
+        public OptionsForm(object options)
         {
             InitializeComponent();
+            _optionsGrid.SelectedObject = options;
         }
 
         protected override void Dispose(bool disposing)
@@ -77,6 +78,7 @@ namespace PodcastDownloader
             this._closeButton.Size = new System.Drawing.Size(75, 23);
             this._closeButton.TabIndex = 0;
             this._closeButton.Text = "Close";
+            this._closeButton.DialogResult = System.Windows.Forms.DialogResult.Cancel;
             this._closeButton.UseVisualStyleBackColor = true;
             // 
             // OptionsForm
