@@ -2,7 +2,9 @@ using System;
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Net;
 using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
 using PodcastDownloader;
 using UnnamedPodcastLibrary;
@@ -21,6 +23,8 @@ namespace PodcastTests
                 Directory.Delete(Folder, true);
             _form = new MainForm();
             _form.Show();
+            // Idle ticks count down from the first check of every feed, done on the first pass.
+            WaitFor(() => Field<ToolStripStatusLabel>("_nextFeedUpdateStatusLabel").Text.StartsWith("Update 59m"));
         }
 
         public void Dispose()
@@ -43,7 +47,7 @@ namespace PodcastTests
         /// </summary>
         void Answer(Action<Form> answer)
         {
-            var timer = new Timer { Interval = 50 };
+            var timer = new System.Windows.Forms.Timer { Interval = 50 };
             timer.Tick += (sender, e) =>
             {
                 var dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(form => form != _form && form.Visible);
@@ -66,13 +70,12 @@ namespace PodcastTests
         }
 
         [Fact]
-        public void StartLogsThatTheManagerStarted()
+        public void StartShowsTheTabsAndLogsTheStartButNoIdleTicks()
         {
-            var log = Field<DataGridView>("_logGrid");
-            WaitFor(() => log.Rows.Count > 0);
-            Assert.Equal("Podcast manager started.", log.Rows[0].Cells["Text"].Value);
+            Assert.Equal(new[] { "Sync", "Download", "Podcasts", "Log" }, Field<TabControl>("_tabControl").TabPages.Cast<TabPage>().Select(page => page.Text));
+            Assert.Equal(new object[] { "Podcast manager started." }, Field<DataGridView>("_logGrid").Rows.Cast<DataGridViewRow>().Select(row => row.Cells["Text"].Value));
         }
-    
+
         [Fact]
         public void SelectedFeedShowsItsEpisodesAndDownloadsOne()
         {
@@ -148,6 +151,45 @@ namespace PodcastTests
             Assert.False(options.Visible);
             Assert.Equal(5, manager.FeedCheckMinutes);
             WaitFor(() => label.Text.StartsWith("Update 4m"));
+        }
+
+        [Fact]
+        public void CancelStopsTheCurrentDownload()
+        {
+            using (var served = new Served())
+            using (var listener = new HttpListener())
+            {
+                var port = new Random().Next(20000, 60000);
+                var url = string.Format("http://127.0.0.1:{0}/slow.mp3", port);
+                listener.Prefixes.Add(string.Format("http://127.0.0.1:{0}/", port));
+                listener.Start();
+                ThreadPool.QueueUserWorkItem(state =>
+                {
+                    try
+                    {
+                        var response = listener.GetContext().Response;
+                        response.ContentLength64 = 1 << 20;
+                        response.OutputStream.Write(new byte[1024], 0, 1024);
+                        response.OutputStream.Flush();
+                        Thread.Sleep(5000);
+                        response.Abort();
+                    }
+                    catch (Exception) { }
+                });
+                Field<Manager>("_manager").AddFeed(served.Feed("slow.xml", "Slow",
+                    string.Format("<item><title>Slow One</title><guid>slow</guid><enclosure url='{0}' type='audio/mpeg'/></item>", url)));
+
+                var downloads = Field<DataGridView>("_downloadGrid");
+                var cancel = Field<ToolStripSplitButton>("_cancelDownloadButton");
+                WaitFor(() => Field<ToolStripStatusLabel>("_currentDownloadStatusLabel").Text == "Downloading 'Slow One'");
+                Assert.Equal(url, downloads.Rows.Cast<DataGridViewRow>().Single().Cells["FileName"].Value);
+                Assert.True(cancel.Visible);
+
+                cancel.PerformButtonClick();
+
+                WaitFor(() => !cancel.Visible && downloads.Rows.Count == 0 && !Field<StatusStrip>("_downloadStatusStrip").Visible);
+                Assert.Equal(0, Field<DataGridView>("_syncGrid").Rows.Count);
+            }
         }
     }
 }

@@ -57,5 +57,78 @@ namespace PodcastTests
                 Assert.False(File.Exists(Path.Combine(served.DataDirectory, "Clips", "Clip Two.mp3")));
             }
         }
+
+        [Fact]
+        public void UpdatedFeedHasItsNewEpisodeDownloaded()
+        {
+            using (var served = new Served())
+            {
+                var one = served.Item("Episode One", "audio/mpeg", "one.mp3");
+                var manager = served.Start();
+                manager.AddFeed(served.Feed("feed.xml", "Show", one));
+                served.WaitFor(ManagerEventKind.SyncFileAvailable);
+
+                served.Feed("feed.xml", "Show", served.Item("Episode Two", "audio/mpeg", "two.mp3"), one);
+                manager.UpdateFeeds();
+
+                served.WaitFor(ManagerEventKind.SyncFileAvailable, e => e.Episode.Title == "Episode Two");
+                Assert.True(File.Exists(Path.Combine(served.DataDirectory, "Show", "Episode Two.mp3")));
+            }
+        }
+
+        [Fact]
+        public void ImportedRssOutlinesAreSubscribedAndExportedAgain()
+        {
+            using (var served = new Served())
+            {
+                var manager = served.Start();
+                var feed = served.Feed("feed.xml", "News", served.Item("News 1", "audio/mpeg", "news1.mp3"));
+                var opml = Path.Combine(served.Folder, "in.opml");
+                File.WriteAllText(opml, string.Format("<opml version='2.0'><body><outline type='RSS' xmlUrl='{0}'/>" +
+                    "<outline type='link' xmlUrl='http://localhost/page'/><outline type='rss' xmlUrl='not a url'/></body></opml>", feed));
+
+                manager.ImportFeeds(opml);
+
+                Assert.Equal("News 1", served.WaitFor(ManagerEventKind.SyncFileAvailable).Episode.Title);
+                var export = Path.Combine(served.Folder, "out", "subscriptions.opml");
+                manager.ExportFeeds(export);
+                Assert.Equal(new[] { feed }, FeedReader.ReadOpml(export));
+
+                File.WriteAllText(opml, "<opml version='2.0'><body/></opml>");
+                manager.ImportFeeds(opml);
+                Assert.Equal("No feeds found.", served.WaitFor(ManagerEventKind.Warning).Message);
+            }
+        }
+
+        [Fact]
+        public void SyncWithoutItsDirectoryFailsAndKeepsTheDownload()
+        {
+            using (var served = new Served())
+            {
+                var manager = served.Start();
+                manager.AddFeed(served.Feed("feed.xml", "Show", served.Item("Episode One", "audio/mpeg", "one.mp3")));
+                served.WaitFor(ManagerEventKind.SyncFileAvailable);
+                Directory.Delete(served.SyncDirectory);
+
+                manager.Sync();
+
+                Assert.Contains("does not exist", served.WaitFor(ManagerEventKind.SyncFinishedFailure).Message);
+                Assert.True(File.Exists(Path.Combine(served.DataDirectory, "Show", "Episode One.mp3")));
+            }
+        }
+
+        [Fact]
+        public void EpisodesTakeTheTypeOfTheirEnclosureAndItemsWithoutOneAreSkipped()
+        {
+            using (var served = new Served())
+            {
+                var feed = served.Feed("feed.xml", "Mixed",
+                    served.Item("Clip", "video/m4v", "clip.mp4"),
+                    "<item><title>Talk</title><guid>talk</guid><enclosure url='http://localhost/talk.mp3'/></item>",
+                    "<item><title>Note</title><guid>note</guid></item>");
+
+                Assert.Equal(new[] { "video/m4v", "" }, FeedReader.ReadEpisodes(feed.LocalPath, feed).Select(episode => episode.FileType));
+            }
+        }
     }
 }

@@ -37,6 +37,9 @@ namespace PodcastTests
             };
             Manager.Changed += (sender, e) => Events.Enqueue(e);
             Manager.Start();
+            // The first pass of the process thread checks every feed; a feed added before it
+            // would be fetched twice at once.
+            WaitFor(ManagerEventKind.Idle, e => e.TimeUntilNextFeedUpdate > TimeSpan.Zero);
             return Manager;
         }
 
