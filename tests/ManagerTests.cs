@@ -77,6 +77,23 @@ namespace PodcastTests
         }
 
         [Fact]
+        public void PartialFileOfAnEpisodeWithALengthIsDownloadedAgainWhole()
+        {
+            using (var served = new Served())
+            {
+                var manager = served.Start();
+                var local = Path.Combine(served.DataDirectory, "Show", "Episode One.mp3");
+                Directory.CreateDirectory(Path.GetDirectoryName(local));
+                File.WriteAllText(local, "sound of");
+
+                manager.AddFeed(served.Feed("feed.xml", "Show", served.Item("Episode One", "audio/mpeg", "one.mp3").Replace("type=", "length='20' type=")));
+
+                served.WaitFor(ManagerEventKind.SyncFileAvailable);
+                Assert.Equal("sound of Episode One", File.ReadAllText(local));
+            }
+        }
+
+        [Fact]
         public void ImportedRssOutlinesAreSubscribedAndExportedAgain()
         {
             using (var served = new Served())

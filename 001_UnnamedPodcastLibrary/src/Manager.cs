@@ -737,7 +737,7 @@ namespace UnnamedPodcastLibrary
                     // downloaded these episodes and the state file hasn't been written?).
                     if (AlreadyDownloaded(job))
                     {
-                        // An image that already exists needs only a refresh notice. An existing
+                        // An image that already exists needs only a refresh notice. A complete
                         // episode file skips download and goes straight to the sync queue through
                         // the process thread.
                         if (IsImageFile(job.LocalFileName))
@@ -887,9 +887,9 @@ namespace UnnamedPodcastLibrary
 
         private bool AlreadyDownloaded(Job job)
         {
-            // An existing episode file or an existing image counts as downloaded. Feed XML is
-            // always fetched again.
-            return ((job.Episode != null && File.Exists(job.LocalFileName))
+            // A complete episode file (see IsCompleteDownload) or an existing image counts as
+            // downloaded. A partial episode file and feed XML are fetched again.
+            return ((job.Episode != null && File.Exists(job.LocalFileName) && IsCompleteDownload(job.Episode, job.LocalFileName))
                  || (File.Exists(job.LocalFileName) && IsImageFile(job.LocalFileName)));
         }
 
