@@ -99,7 +99,7 @@ namespace PodcastTests
             using (var served = new Served())
             {
                 var manager = served.Start();
-                var feed = served.Feed("feed.xml", "News", served.Item("News 1", "audio/mpeg", "news1.mp3"));
+                var feed = served.Feed("feed.xml", "News", served.Item("News 1", "audio/mpeg", "news1.mp3"), served.Item("News 0", "audio/mpeg", "news0.mp3"));
                 var opml = Path.Combine(served.Folder, "in.opml");
                 File.WriteAllText(opml, string.Format("<opml version='2.0'><body><outline type='RSS' xmlUrl='{0}'/>" +
                     "<outline type='link' xmlUrl='http://localhost/page'/><outline type='rss' xmlUrl='not a url'/></body></opml>", feed));
@@ -110,6 +110,11 @@ namespace PodcastTests
                 var export = Path.Combine(served.Folder, "out", "subscriptions.opml");
                 manager.ExportFeeds(export);
                 Assert.Equal(new[] { feed }, FeedReader.ReadOpml(export));
+                Assert.Contains("text=\"News\" title=\"News\"", File.ReadAllText(export));
+                // The first check stored News 0 as known, saving the title with it.
+                var state = new PodcastData(Path.Combine(served.DataDirectory, "State.xml"));
+                state.Load();
+                Assert.Equal("News", state.FindFeed(feed).Title);
 
                 File.WriteAllText(opml, "<opml version='2.0'><body/></opml>");
                 manager.ImportFeeds(opml);

@@ -402,7 +402,9 @@ namespace UnnamedPodcastLibrary
                             Title = feedEpisodes.First().FeedTitle
                         };
 
-                        // Update the feed title as early in the process as possible.
+                        // Update the feed title as early in the process as possible, on the
+                        // subscribed feed too, so that it is saved and exported.
+                        _podcasts.FindFeed(job.Download).Title = feed.Title;
                         feed.Episodes.AddRange(feedEpisodes);
                         OnFeedInfoChanged(new FeedInfoChangedEventArgs {
                             Feed = feed

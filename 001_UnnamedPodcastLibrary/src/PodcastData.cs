@@ -144,13 +144,14 @@ namespace UnnamedPodcastLibrary
 		/// </summary>
 		public void Save()
 		{
-			// Rewrites the whole file each time. Titles and descriptions are not written, so after
-			// Load feed titles are empty and episode descriptions blank.
+			// Rewrites the whole file each time. Episode descriptions are not written, so after
+			// Load they are blank.
 			var file = new XDocument(new XDeclaration("1.0", "utf-8", "yes"),
 								new XElement("Feeds",
 									from feed in _podcasts
 									select new XElement("Feed",
 										new XAttribute("DownloadUrl", feed.DownloadUrl),
+										new XAttribute("title", feed.Title ?? string.Empty),
 										new XAttribute("ImageUrl", feed.ImageUrl == (Uri)null ? string.Empty : feed.ImageUrl.OriginalString),
 										new XElement("Episodes",
 											from episode in feed.Episodes
@@ -203,9 +204,7 @@ namespace UnnamedPodcastLibrary
 			_podcasts.AddRange(from feed in xdoc.Descendants("Feed")
 							   select new Feed(new Uri(feed.Attribute("DownloadUrl").Value))
 										  {
-											  // Reads a lowercase "title" attribute that Save
-											  // never writes, so this is always empty for files
-											  // written by Save.
+											  // Empty until the feed has been read once.
 											  Title = feed.Attribute("title") == null ? string.Empty : feed.Attribute("title").Value ?? string.Empty,
 											  ImageUrl = feed.Attribute("ImageUrl") != null && Uri.IsWellFormedUriString(feed.Attribute("ImageUrl").Value ?? string.Empty, UriKind.Absolute) ? new Uri(feed.Attribute("ImageUrl").Value) : null
 										  });
