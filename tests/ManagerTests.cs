@@ -77,6 +77,27 @@ namespace PodcastTests
         }
 
         [Fact]
+        public void EpisodeDownloadedBeforeAnUpdateIsSyncedOnce()
+        {
+            using (var served = new Served())
+            {
+                var manager = served.Start();
+                manager.AddFeed(served.Feed("feed.xml", "Show", served.Item("Episode One", "audio/mpeg", "one.mp3")));
+                served.WaitFor(ManagerEventKind.SyncFileAvailable);
+
+                manager.UpdateFeeds();
+                // The file on disk is handed to the sync queue on the process thread, before its next Idle.
+                Served.WaitFor(() => served.Events.SkipWhile(e => e.Kind != ManagerEventKind.SyncFileAvailable || e.File != e.Episode.DownloadUrl)
+                    .Any(e => e.Kind == ManagerEventKind.Idle));
+                manager.Sync();
+
+                served.WaitFor(ManagerEventKind.SyncFinishedSuccess);
+                Assert.Single(served.Events, e => e.Kind == ManagerEventKind.SyncFileSuccess);
+                Assert.DoesNotContain(served.Events, e => e.Kind == ManagerEventKind.SyncFileFailure);
+            }
+        }
+
+        [Fact]
         public void PartialFileOfAnEpisodeWithALengthIsDownloadedAgainWhole()
         {
             using (var served = new Served())

@@ -545,9 +545,13 @@ namespace UnnamedPodcastLibrary
 
         private void AddToSyncQueue(Job job)
         {
-            // Ready to sync.
+            // Ready to sync. A file already waiting is not queued again: Sync deletes it after
+            // the first copy.
             lock (_syncQueueLock)
             {
+                if (_syncQueue.Any(queued => queued.LocalFileName == job.LocalFileName))
+                    return;
+
                 _syncQueue.Enqueue(job);
                 OnChanged(new ManagerEventArgs {
                     Kind = ManagerEventKind.SyncFileAvailable,
