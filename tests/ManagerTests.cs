@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using UnnamedPodcastLibrary;
@@ -8,15 +9,17 @@ namespace PodcastTests
 {
     public class ManagerTests
     {
-        [Fact]
-        public void AddedFeedHasItsNewestEpisodeDownloadedThenSynced()
+        [Theory]
+        [InlineData("/")]
+        [InlineData("")]
+        public void AddedFeedHasItsNewestEpisodeDownloadedThenSynced(string dataDirectoryEnd)
         {
             using (var served = new Served())
             {
                 var feed = served.Feed("feed.xml", "Cooking Show",
                     served.Item("Episode Two", "audio/mpeg", "two.mp3"),
                     served.Item("Episode One", "audio/mpeg", "one.mp3"));
-                var manager = served.Start();
+                var manager = served.Start(dataDirectory: Path.Combine(served.Folder, "Data") + dataDirectoryEnd);
 
                 manager.AddFeed(feed);
 
@@ -136,10 +139,51 @@ namespace PodcastTests
                 var state = new PodcastData(Path.Combine(served.DataDirectory, "State.xml"));
                 state.Load();
                 Assert.Equal("News", state.FindFeed(feed).Title);
+                Assert.Equal("about News 0", state.FindFeed(feed).Episodes.Single().Description);
 
                 File.WriteAllText(opml, "<opml version='2.0'><body/></opml>");
                 manager.ImportFeeds(opml);
                 Assert.Equal("No feeds found.", served.WaitFor(ManagerEventKind.Warning).Message);
+            }
+        }
+
+        [Fact]
+        public void StateThatCannotBeWrittenIsReportedAsAFatalError()
+        {
+            using (var served = new Served())
+            {
+                var manager = served.Start();
+                Directory.Delete(served.DataDirectory, true);
+                File.WriteAllText(Path.Combine(served.Folder, "Data"), "not a folder");
+
+                manager.AddFeed(new Uri("http://localhost/feed.xml"));
+
+                Assert.IsAssignableFrom<IOException>(served.WaitFor(ManagerEventKind.FatalError).Error);
+                var blocked = new Manager(served.DataDirectory, "State.xml");
+                var events = new List<ManagerEventArgs>();
+                blocked.Changed += (sender, e) => events.Add(e);
+                blocked.Start();
+                blocked.Dispose();
+                Assert.Equal(ManagerEventKind.FatalError, events.Single().Kind);
+            }
+        }
+
+        [Fact]
+        public void StateFileOfAPlainNameIsSavedAndAnEmptyFirstUpdateHasNothingNew()
+        {
+            var fileName = Guid.NewGuid().ToString("N") + ".xml";
+            var feed = new Uri("http://localhost/feed.xml");
+            try
+            {
+                var data = new PodcastData(fileName);
+                data.AddFeed(feed);
+
+                Assert.True(File.Exists(fileName));
+                Assert.Empty(data.GetNewEpisodes(feed, new Episode[0]));
+            }
+            finally
+            {
+                File.Delete(fileName);
             }
         }
 
@@ -168,7 +212,9 @@ namespace PodcastTests
                 var feed = served.Feed("feed.xml", "Mixed",
                     served.Item("Clip", "video/m4v", "clip.mp4"),
                     "<item><title>Talk</title><guid>talk</guid><enclosure url='http://localhost/talk.mp3'/></item>",
-                    "<item><title>Note</title><guid>note</guid></item>");
+                    "<item><title>Note</title><guid>note</guid></item>",
+                    "<item><guid>untitled</guid><enclosure url='http://localhost/untitled.mp3'/></item>",
+                    "<item><title>No Url</title><guid>nourl</guid><enclosure type='audio/mpeg'/></item>");
 
                 Assert.Equal(new[] { "video/m4v", "" }, FeedReader.ReadEpisodes(feed.LocalPath, feed).Select(episode => episode.FileType));
             }

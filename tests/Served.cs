@@ -26,9 +26,9 @@ namespace PodcastTests
             Directory.CreateDirectory(SyncDirectory);
         }
 
-        public Manager Start(bool skipVideoEpisodes = false)
+        public Manager Start(bool skipVideoEpisodes = false, string dataDirectory = null)
         {
-            Manager = new Manager(DataDirectory, "State.xml") {
+            Manager = new Manager(dataDirectory ?? DataDirectory, "State.xml") {
                 SyncDirectory = SyncDirectory,
                 FeedCheckMinutes = 60,
                 DownloadThreadIdleMilliseconds = 10,
@@ -49,7 +49,7 @@ namespace PodcastTests
         public string Item(string title, string type, string fileName)
         {
             File.WriteAllText(Path.Combine(Folder, fileName), "sound of " + title);
-            return string.Format("<item><title>{0}</title><guid>{1}</guid><enclosure url='{2}' type='{3}'/></item>",
+            return string.Format("<item><title>{0}</title><guid>{1}</guid><description>about {0}</description><enclosure url='{2}' type='{3}'/></item>",
                 title, fileName, new Uri(Path.Combine(Folder, fileName)), type);
         }
 

@@ -156,12 +156,11 @@ namespace UnnamedPodcastLibrary
 			return !object.Equals(a, b);
 		}
 		/// <summary>
-		/// This hash is case-sensitive while Equals ignores case, so Except and other hashed
-		/// lookups can treat ids that differ only in case as different.
+		/// Ignores case, as Equals does, so Except and other hashed lookups match the same ids.
 		/// </summary>
 		public override int GetHashCode()
 		{
-			return UniqueId.GetHashCode();
+			return StringComparer.OrdinalIgnoreCase.GetHashCode(UniqueId);
 		}
 
 	}

@@ -73,12 +73,11 @@ namespace UnnamedPodcastLibrary
 			return DownloadUrl.OriginalString.Equals(other.DownloadUrl.OriginalString, StringComparison.OrdinalIgnoreCase);
 		}
 		/// <summary>
-		/// This hash is case-sensitive while Equals ignores case, so two equal feeds differing only
-		/// in case get different hashes in hashed collections.
+		/// Ignores case, as Equals does, so equal feeds get equal hashes in hashed collections.
 		/// </summary>
 		public override int GetHashCode()
 		{
-			return DownloadUrl.OriginalString.GetHashCode();
+			return StringComparer.OrdinalIgnoreCase.GetHashCode(DownloadUrl.OriginalString);
 		}
 		public static bool operator ==(Feed a, Feed b)
 		{

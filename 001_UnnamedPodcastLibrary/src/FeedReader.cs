@@ -48,9 +48,8 @@ namespace UnnamedPodcastLibrary
 		}
 
 		/// <summary>
-		/// Items without an enclosure or without any guid, link or title are skipped. An item with
-		/// an enclosure but no url attribute, or no title element, throws while the sequence is
-		/// enumerated, and so does an empty title, since the Episode constructor rejects it.
+		/// Items without an enclosure, without any guid, link or title, without an enclosure url or
+		/// without a title are skipped, since the Episode constructor rejects an empty title.
 		/// </summary>
 		public static IEnumerable<Episode> ReadEpisodes(string feedPathFileName, Uri feedUrl)
 		{
@@ -58,7 +57,7 @@ namespace UnnamedPodcastLibrary
 			// Takes the title of the first channel that has one; stays null when no channel has a
 			// title.
 			var feedTitle = (from element in xdoc.Descendants("channel").Where(element => element.Descendants("title").Count() > 0) select element.Element("title").Value).FirstOrDefault();
-			return from item in xdoc.Descendants("item").Where(item => item.Descendants("enclosure").Count() > 0 && !string.IsNullOrEmpty(GetEpisodeUid(item)) && item.Element("enclosure") != null && !string.IsNullOrEmpty(item.Element("enclosure").Attribute("url").Value)) select new Episode(GetEpisodeUid(item), new Uri(item.Element("enclosure").Attribute("url").Value), feedUrl, item.Element("title").Value ?? string.Empty)
+			return from item in xdoc.Descendants("item").Where(item => item.Descendants("enclosure").Count() > 0 && !string.IsNullOrEmpty(GetEpisodeUid(item)) && item.Element("enclosure") != null && !string.IsNullOrEmpty((string)item.Element("enclosure").Attribute("url")) && !string.IsNullOrEmpty((string)item.Element("title"))) select new Episode(GetEpisodeUid(item), new Uri(item.Element("enclosure").Attribute("url").Value), feedUrl, item.Element("title").Value ?? string.Empty)
 				{
 					FeedTitle = feedTitle,
 					Description = item.Element("description") != null && item.Element("description").Value != null ? item.Element("description").Value : string.Empty,

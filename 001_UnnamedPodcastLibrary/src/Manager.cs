@@ -153,8 +153,8 @@ namespace UnnamedPodcastLibrary
         /// </summary>
         public void Start()
         {
-            // Kept outside the try so the catch can report it. If DataDirectory creation fails
-            // before it is set, new Uri(null) throws from the catch.
+            // Kept outside the try for the Started event below. The catch reports the state file by
+            // its full name, which is known even when DataDirectory creation fails before it is set.
             string _fileName = null;
 
             try
@@ -177,21 +177,20 @@ namespace UnnamedPodcastLibrary
             }
             catch (IOException ex)
             {
-                OnChanged(new ManagerEventArgs { Kind = ManagerEventKind.FatalError, Error = ex, File = new Uri(_fileName) });
+                OnChanged(new ManagerEventArgs { Kind = ManagerEventKind.FatalError, Error = ex, File = new Uri(Path.Combine(DataDirectory, StateFileName)) });
                 return;
             }
 
             // Threads start only after state loads successfully. On an IOException Start returns
-            // without them, and Dispose would then Join null threads.
+            // without them, and Dispose has none to Join.
             _postProcessThread = new Thread(ConsumeProcessQueue);
             _downloadThread = new Thread(ConsumeDownloadQueue);
             _postProcessThread.Start();
             _downloadThread.Start();
             OnChanged(new ManagerEventArgs { Kind = ManagerEventKind.Started, File = new Uri(_fileName) });
 
-            // This locks the PodcastData object itself, not _podcasts.Lock as other methods do, so
-            // it does not exclude them.
-            lock (_podcasts)
+            // The worker threads are running by now, so the episodes are read under the data lock.
+            lock (_podcasts.Lock)
             {
                 foreach (var feed in _podcasts.Feeds)
                 {
@@ -228,7 +227,7 @@ namespace UnnamedPodcastLibrary
                     OnChanged(new ManagerEventArgs {
                         Kind = ManagerEventKind.FatalError,
                         Error = ex,
-                        File = new Uri(StateFileName)
+                        File = new Uri(_podcasts.FileName)
                     });
                     return;
                 }
@@ -277,7 +276,7 @@ namespace UnnamedPodcastLibrary
         /// <param name="episode"></param>
         public void DownloadEpisode(Episode episode)
         {
-            lock (_podcasts)
+            lock (_podcasts.Lock)
             {
                 // Removing the episode from stored state lets GetNewEpisodes treat it as new
                 // again. The download queue itself does not consult state.
@@ -362,7 +361,7 @@ namespace UnnamedPodcastLibrary
                     OnChanged(new ManagerEventArgs {
                         Kind = ManagerEventKind.FatalError,
                         Error = ex,
-                        File = new Uri(StateFileName)
+                        File = new Uri(_podcasts.FileName)
                     });
                 }
             }
@@ -596,11 +595,10 @@ namespace UnnamedPodcastLibrary
 
                 // The queue is drained fully even after per-file failures. A failed job is
                 // dequeued and dropped, not re-queued.
+                int currentSyncedFiles = 0;
+                int totalSyncFiles = _syncQueue.Count;
                 while (_syncQueue.Count > 0)
                 {
-                    // Reset on every iteration, so the reported percentage is at most computed
-                    // from 1 against the remaining queue count.
-                    int currentSyncedFiles = 0;
                     var currentSyncJob = _syncQueue.Dequeue();
                     var syncFileFullName = currentSyncJob.LocalFileName;
 
@@ -608,7 +606,7 @@ namespace UnnamedPodcastLibrary
                     {
                         OnChanged(new ManagerEventArgs {
                                     Kind = ManagerEventKind.SyncFileFailure, 
-                                    SyncPercentComplete = CalculatePercentComplete(currentSyncedFiles, _syncQueue.Count),
+                                    SyncPercentComplete = CalculatePercentComplete(currentSyncedFiles, totalSyncFiles),
                                     Message = string.Format("'{0}' is expected to exist but does not.", syncFileFullName),
                                     Episode = currentSyncJob.Episode
                         });
@@ -618,7 +616,7 @@ namespace UnnamedPodcastLibrary
 
                     OnChanged(new ManagerEventArgs {
                                 Kind = ManagerEventKind.SyncFileStarted, 
-                                SyncPercentComplete = CalculatePercentComplete(currentSyncedFiles, _syncQueue.Count),
+                                SyncPercentComplete = CalculatePercentComplete(currentSyncedFiles, totalSyncFiles),
                                 Episode = currentSyncJob.Episode
                     });
 
@@ -627,7 +625,7 @@ namespace UnnamedPodcastLibrary
                     {
                         OnChanged(new ManagerEventArgs {
                                     Kind = ManagerEventKind.SyncFileFailure, 
-                                    SyncPercentComplete = CalculatePercentComplete(currentSyncedFiles, _syncQueue.Count),
+                                    SyncPercentComplete = CalculatePercentComplete(currentSyncedFiles, totalSyncFiles),
                                     Message = "Could not determine source subdirectory.",
                                     Episode = currentSyncJob.Episode
                         });
@@ -637,8 +635,8 @@ namespace UnnamedPodcastLibrary
 
                     // Strips the DataDirectory prefix to get the feed subfolder. This assumes the
                     // source lies under DataDirectory, as every episode LocalFileName built here
-                    // does.
-                    var syncSubDirectoryDestination = syncSubDirectorySource.Remove(0, DataDirectory.Length);
+                    // does. A separator left at the start would make Combine drop SyncDirectory.
+                    var syncSubDirectoryDestination = syncSubDirectorySource.Remove(0, DataDirectory.Length).TrimStart(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar);
                     var syncDirectory = Path.Combine(SyncDirectory, syncSubDirectoryDestination);
                     if (!Directory.Exists(syncDirectory))
                     {
@@ -650,7 +648,7 @@ namespace UnnamedPodcastLibrary
                         {
                             OnChanged(new ManagerEventArgs {
                                         Kind = ManagerEventKind.SyncFileFailure, 
-                                        SyncPercentComplete = CalculatePercentComplete(currentSyncedFiles, _syncQueue.Count),
+                                        SyncPercentComplete = CalculatePercentComplete(currentSyncedFiles, totalSyncFiles),
                                         Message = ex.Message,
                                         Episode = currentSyncJob.Episode
                             });
@@ -677,7 +675,7 @@ namespace UnnamedPodcastLibrary
                         currentSyncedFiles++;
                         OnChanged(new ManagerEventArgs {
                                 Kind = ManagerEventKind.SyncFileSuccess, 
-                                SyncPercentComplete = CalculatePercentComplete(currentSyncedFiles, _syncQueue.Count),
+                                SyncPercentComplete = CalculatePercentComplete(currentSyncedFiles, totalSyncFiles),
                                 File = new Uri(syncTargetPath),
                                 Episode = currentSyncJob.Episode
                         });
@@ -690,7 +688,7 @@ namespace UnnamedPodcastLibrary
                     {
                         OnChanged(new ManagerEventArgs {
                                     Kind = ManagerEventKind.SyncFileFailure, 
-                                    SyncPercentComplete = CalculatePercentComplete(currentSyncedFiles, _syncQueue.Count),
+                                    SyncPercentComplete = CalculatePercentComplete(currentSyncedFiles, totalSyncFiles),
                                     Message = ex.Message,
                                     Episode = currentSyncJob.Episode
                         });
@@ -725,8 +723,11 @@ namespace UnnamedPodcastLibrary
                 _postProcessQueue = null; // Kill the process queue.
             }
 
-            _downloadThread.Join();
-            _postProcessThread.Join();
+            if (_downloadThread != null)
+            {
+                _downloadThread.Join();
+                _postProcessThread.Join();
+            }
         }
 
         #region Queue consumers

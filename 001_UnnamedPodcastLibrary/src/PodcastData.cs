@@ -120,14 +120,11 @@ namespace UnnamedPodcastLibrary
 			var existingFeedEpisodes = from knownEpisode in feed.Episodes select knownEpisode;
 			// On the first check of an empty feed every episode except the first in the update is
 			// stored as known, so only that first one, the newest in a typical feed, is reported
-			// as new. An empty update throws from First.
+			// as new. An empty update reports nothing.
 			if ((from knownEpisode in feed.Episodes
 				 select knownEpisode).Count() == 0)
 			{
-				foreach (var unknownEpisode in updatedFeedEpisodes.Except(new[]
-				   {
-					   updatedFeedEpisodes.First()
-				   }))
+				foreach (var unknownEpisode in updatedFeedEpisodes.Except(updatedFeedEpisodes.Take(1)))
 					AddEpisode(unknownEpisode);
 				existingFeedEpisodes = from knownEpisode in feed.Episodes
 									   select knownEpisode;
@@ -144,8 +141,7 @@ namespace UnnamedPodcastLibrary
 		/// </summary>
 		public void Save()
 		{
-			// Rewrites the whole file each time. Episode descriptions are not written, so after
-			// Load they are blank.
+			// Rewrites the whole file each time.
 			var file = new XDocument(new XDeclaration("1.0", "utf-8", "yes"),
 								new XElement("Feeds",
 									from feed in _podcasts
@@ -159,12 +155,12 @@ namespace UnnamedPodcastLibrary
 												new XAttribute("DownloadUrl", episode.DownloadUrl.ToString() ?? string.Empty),
 												new XAttribute("Feed", episode.Feed.ToString() ?? string.Empty),
 												new XAttribute("Title", episode.Title ?? string.Empty),
+												new XAttribute("Description", episode.Description ?? string.Empty),
 												new XAttribute("UniqueId", episode.UniqueId ?? string.Empty),
 												new XAttribute("FileSize", episode.FileSize))))));
-			// A bare file name gives an empty directory name, which makes Directory.Exists false
-			// and CreateDirectory throw.
-			if (!Directory.Exists(Path.GetDirectoryName(FileName)))
-				Directory.CreateDirectory(Path.GetDirectoryName(FileName));
+			// The full path gives a bare file name the current directory.
+			if (!Directory.Exists(Path.GetDirectoryName(Path.GetFullPath(FileName))))
+				Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(FileName)));
 			file.Save(FileName);
 		}
 		public void ExportSubscriptions(string opmlPathFileName)
@@ -182,8 +178,8 @@ namespace UnnamedPodcastLibrary
 											new XAttribute("title", feed.Title ?? string.Empty),
 											new XAttribute("type", "rss"),
 											new XAttribute("xmlUrl", feed.DownloadUrl)))));
-			if (!Directory.Exists(Path.GetDirectoryName(opmlPathFileName)))
-				Directory.CreateDirectory(Path.GetDirectoryName(opmlPathFileName));
+			if (!Directory.Exists(Path.GetDirectoryName(Path.GetFullPath(opmlPathFileName))))
+				Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(opmlPathFileName)));
 			o.Save(opmlPathFileName);
 		}
 		/// <summary>
