@@ -26,8 +26,9 @@ namespace PodcastDownloader
             if (!String.IsNullOrEmpty(feed.ImageLocalFileName) &&
                 System.IO.File.Exists(feed.ImageLocalFileName))
             {
-                // The loaded original is passed straight to ResizeImage and is not disposed here.
-                Image = ResizeImage(System.Drawing.Image.FromFile(feed.ImageLocalFileName), new System.Drawing.Size(100, 100));
+                // The loaded original is disposed once resized, which releases the file.
+                using (var original = System.Drawing.Image.FromFile(feed.ImageLocalFileName))
+                    Image = ResizeImage(original, new System.Drawing.Size(100, 100));
             }
         }
 

@@ -8,7 +8,7 @@ namespace PodcastDownloader
     /// Wraps one manager event for display in the activity log; every property reads from the
     /// wrapped event, so it must not be null.
     /// </summary>
-    [DebuggerDisplay("Text")]
+    [DebuggerDisplay("{Text}")]
     class LogMessage
     {
         private ManagerEventArgs Event { get; set; }

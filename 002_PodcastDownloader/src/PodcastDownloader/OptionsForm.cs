@@ -86,8 +86,8 @@ namespace PodcastDownloader
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.ClientSize = new System.Drawing.Size(369, 262);
-            this.Controls.Add(this._buttonPanel);
             this.Controls.Add(this._optionsPanel);
+            this.Controls.Add(this._buttonPanel);
             this.MaximizeBox = false;
             this.MinimizeBox = false;
             this.Name = "OptionsForm";
