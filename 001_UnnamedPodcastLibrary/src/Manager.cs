@@ -153,9 +153,8 @@ namespace UnnamedPodcastLibrary
         /// </summary>
         public void Start()
         {
-            // Kept outside the try for the Started event below. The catch reports the state file by
-            // its full name, which is known even when DataDirectory creation fails before it is set.
-            string _fileName = null;
+            // Set before the try, so the catch can report it even when DataDirectory creation fails.
+            string _fileName = Path.Combine(DataDirectory, StateFileName);
 
             try
             {
@@ -165,7 +164,6 @@ namespace UnnamedPodcastLibrary
                 if (!Directory.Exists(FeedDownloadDirectory))
                     Directory.CreateDirectory(FeedDownloadDirectory);
 
-                _fileName = Path.Combine(DataDirectory, StateFileName);
                 _podcasts = new PodcastData(_fileName);
 
                 // Load happens under the data lock because worker threads read _podcasts once
@@ -177,7 +175,7 @@ namespace UnnamedPodcastLibrary
             }
             catch (IOException ex)
             {
-                OnChanged(new ManagerEventArgs { Kind = ManagerEventKind.FatalError, Error = ex, File = new Uri(Path.Combine(DataDirectory, StateFileName)) });
+                OnChanged(new ManagerEventArgs { Kind = ManagerEventKind.FatalError, Error = ex, File = new Uri(_fileName) });
                 return;
             }
 
