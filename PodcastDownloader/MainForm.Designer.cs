@@ -40,7 +40,7 @@ namespace PodcastDownloader
             this._currentDownloadStatusLabel = new System.Windows.Forms.ToolStripStatusLabel();
             this._cancelDownloadButton = new System.Windows.Forms.ToolStripSplitButton();
             this._menuStrip = new System.Windows.Forms.MenuStrip();
-            this.testToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.podcastsToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.updateToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.syncToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this._addPodcastMenuItem = new System.Windows.Forms.ToolStripMenuItem();
@@ -240,16 +240,16 @@ namespace PodcastDownloader
             // _menuStrip
             // 
             this._menuStrip.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
-            this.testToolStripMenuItem});
+            this.podcastsToolStripMenuItem});
             this._menuStrip.Location = new System.Drawing.Point(0, 0);
             this._menuStrip.Name = "_menuStrip";
             this._menuStrip.Size = new System.Drawing.Size(675, 24);
             this._menuStrip.TabIndex = 1;
             this._menuStrip.Text = "menuStrip1";
             // 
-            // testToolStripMenuItem
+            // podcastsToolStripMenuItem
             // 
-            this.testToolStripMenuItem.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
+            this.podcastsToolStripMenuItem.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
             this.updateToolStripMenuItem,
             this.syncToolStripMenuItem,
             this._addPodcastMenuItem,
@@ -257,11 +257,11 @@ namespace PodcastDownloader
             this._importFromOpmlMenuItem,
             this.exportSubscriptionsToolStripMenuItem,
             this.optionsToolStripMenuItem1});
-            this.testToolStripMenuItem.Name = "testToolStripMenuItem";
-            this.testToolStripMenuItem.Size = new System.Drawing.Size(66, 20);
-            this.testToolStripMenuItem.Text = "Podcasts";
-            this.testToolStripMenuItem.DropDownOpening += new System.EventHandler(this.testToolStripMenuItem_DropDownOpening);
-            this.testToolStripMenuItem.Click += new System.EventHandler(this.testToolStripMenuItem_Click);
+            this.podcastsToolStripMenuItem.Name = "podcastsToolStripMenuItem";
+            this.podcastsToolStripMenuItem.Size = new System.Drawing.Size(66, 20);
+            this.podcastsToolStripMenuItem.Text = "Podcasts";
+            this.podcastsToolStripMenuItem.DropDownOpening += new System.EventHandler(this.podcastsToolStripMenuItem_DropDownOpening);
+            this.podcastsToolStripMenuItem.Click += new System.EventHandler(this.podcastsToolStripMenuItem_Click);
             // 
             // updateToolStripMenuItem
             // 
@@ -458,7 +458,7 @@ namespace PodcastDownloader
         private DataGridView _logGrid;
         private TabPage _podcastsTabPage;
         private MenuStrip _menuStrip;
-        private System.Windows.Forms.ToolStripMenuItem testToolStripMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem podcastsToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem _addPodcastMenuItem;
         private System.Windows.Forms.ToolStripMenuItem updateToolStripMenuItem;
         private System.Windows.Forms.StatusStrip _statusStrip;

@@ -347,7 +347,7 @@ namespace PodcastDownloader
             _manager.AddFeed(new Uri(Clipboard.GetText()));
         }
 
-        private void testToolStripMenuItem_DropDownOpening(object sender, EventArgs e)
+        private void podcastsToolStripMenuItem_DropDownOpening(object sender, EventArgs e)
         {
             // The item is shown only for well-formed absolute URIs. The check runs each time the
             // menu drops down, so the item's text follows the current clipboard.
@@ -384,7 +384,7 @@ namespace PodcastDownloader
             _manager.UpdateFeeds();
         }
 
-        private void testToolStripMenuItem_Click(object sender, EventArgs e)
+        private void podcastsToolStripMenuItem_Click(object sender, EventArgs e)
         {}
 
 

@@ -119,7 +119,7 @@ namespace PodcastTests
                 var fromClipboard = Field<ToolStripMenuItem>("_addPodcastFromClipboardMenuItem");
                 var feed = served.Feed("b.xml", "Beta", served.Item("Beta 1", "audio/mpeg", "b1.mp3")).AbsoluteUri;
                 Clipboard.SetText(feed);
-                Field<ToolStripMenuItem>("testToolStripMenuItem").ShowDropDown();
+                Field<ToolStripMenuItem>("podcastsToolStripMenuItem").ShowDropDown();
                 Assert.True(fromClipboard.Visible);
                 Assert.Equal(string.Format("Add from Clipboard: '{0}'", feed), fromClipboard.Text);
                 fromClipboard.PerformClick();
