@@ -86,9 +86,9 @@ namespace UnnamedPodcastLibrary
 		{
 			var guid = item.Element("guid") == null ? null : item.Element("guid").Value;
 			var link = item.Element("link") == null ? null : item.Element("link").Value;
-			var tile = item.Element("title") == null ? null : item.Element("title").Value;
+			var title = item.Element("title") == null ? null : item.Element("title").Value;
 			// pick first that is not null
-			return guid ?? link ?? tile;
+			return guid ?? link ?? title;
 		}
 
 		/// <summary>
@@ -109,13 +109,13 @@ namespace UnnamedPodcastLibrary
 		internal static Uri ReadFeedImageUrl(string feedPathFileName)
 		{
 			var xdoc = LoadDocument(feedPathFileName);
-			var x = from channel in xdoc.Descendants("channel")
+			var urls = from channel in xdoc.Descendants("channel")
 					from image in channel.Descendants("image")
 					from url in image.Descendants("url")
 					where url.Value != null && Uri.IsWellFormedUriString(url.Value, UriKind.Absolute)
 					select url;
 			// Only the first matching url counts, in document order.
-			if (x.Any()) return new Uri(x.First().Value);
+			if (urls.Any()) return new Uri(urls.First().Value);
 			return null;
 		}
 

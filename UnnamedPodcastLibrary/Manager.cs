@@ -154,7 +154,7 @@ namespace UnnamedPodcastLibrary
         public void Start()
         {
             // Set before the try, so the catch can report it even when DataDirectory creation fails.
-            string _fileName = Path.Combine(DataDirectory, StateFileName);
+            string fileName = Path.Combine(DataDirectory, StateFileName);
 
             try
             {
@@ -164,7 +164,7 @@ namespace UnnamedPodcastLibrary
                 if (!Directory.Exists(FeedDownloadDirectory))
                     Directory.CreateDirectory(FeedDownloadDirectory);
 
-                _podcasts = new PodcastData(_fileName);
+                _podcasts = new PodcastData(fileName);
 
                 // Load happens under the data lock because worker threads read _podcasts once
                 // started. Here the threads have not started yet.
@@ -175,7 +175,7 @@ namespace UnnamedPodcastLibrary
             }
             catch (IOException ex)
             {
-                OnChanged(new ManagerEventArgs { Kind = ManagerEventKind.FatalError, Error = ex, File = new Uri(_fileName) });
+                OnChanged(new ManagerEventArgs { Kind = ManagerEventKind.FatalError, Error = ex, File = new Uri(fileName) });
                 return;
             }
 
@@ -185,7 +185,7 @@ namespace UnnamedPodcastLibrary
             _downloadThread = new Thread(ConsumeDownloadQueue);
             _postProcessThread.Start();
             _downloadThread.Start();
-            OnChanged(new ManagerEventArgs { Kind = ManagerEventKind.Started, File = new Uri(_fileName) });
+            OnChanged(new ManagerEventArgs { Kind = ManagerEventKind.Started, File = new Uri(fileName) });
 
             // The worker threads are running by now, so the episodes are read under the data lock.
             lock (_podcasts.Lock)

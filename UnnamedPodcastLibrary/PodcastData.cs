@@ -165,7 +165,7 @@ namespace UnnamedPodcastLibrary
 		}
 		public void ExportSubscriptions(string opmlPathFileName)
 		{
-			var o = new XDocument(new XDeclaration("1.0", "utf-8", "yes"),
+			var opml = new XDocument(new XDeclaration("1.0", "utf-8", "yes"),
 								new XElement("opml",
 									new XAttribute("version", "2.0"),
 									new XElement("head",
@@ -180,7 +180,7 @@ namespace UnnamedPodcastLibrary
 											new XAttribute("xmlUrl", feed.DownloadUrl)))));
 			if (!Directory.Exists(Path.GetDirectoryName(Path.GetFullPath(opmlPathFileName))))
 				Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(opmlPathFileName)));
-			o.Save(opmlPathFileName);
+			opml.Save(opmlPathFileName);
 		}
 		/// <summary>
 		/// Load the PodcastData from disk.
