@@ -89,9 +89,6 @@ namespace PodcastDownloader
                 BeginInvoke(new Action<object, FeedInfoChangedEventArgs>(_manager_FeedInfoChanged), sender, e);
                 return;
             }
-        
-            // Not read again in this method.
-            bool isNew = (e.Episode != null);
 
             if (e.Feed != null)
             {
@@ -187,10 +184,10 @@ namespace PodcastDownloader
                 // 52428800 bytes gives "40 MB of 50 MB remaining...".
                 if (e.DownloadBytesTotal > 0 && e.DownloadBytesReceived > 0)
                 {
-                    decimal mbTotal = Convert.ToDecimal((decimal)e.DownloadBytesTotal / 1048576);
-                    decimal mbReceived = Convert.ToDecimal((decimal)e.DownloadBytesReceived / 1048576);
+                    decimal mbTotal = (decimal)e.DownloadBytesTotal / 1048576;
+                    decimal mbReceived = (decimal)e.DownloadBytesReceived / 1048576;
                 
-                    decimal mbRemaining = Convert.ToDecimal(mbTotal - mbReceived);
+                    decimal mbRemaining = mbTotal - mbReceived;
                     _downloadProgressBar.ToolTipText =
                         string.Format("{0:##.# 'MB';;0 'MB'} of {1:##.# 'MB';;0 'MB'} remaining...", mbRemaining, mbTotal);
                 }
@@ -394,8 +391,7 @@ namespace PodcastDownloader
             // and 0 bytes gives "0 MB".
             if (fileSize < 0) return "Unknown";
 
-            decimal MegaByte = Convert.ToDecimal((decimal)fileSize / 1048576);
-            return string.Format("{0:##.# 'MB';;0 'MB'}", MegaByte);
+            return string.Format("{0:##.# 'MB';;0 'MB'}", (decimal)fileSize / 1048576);
         }
 
         private void _importFromOpmlMenuItem_Click(object sender, EventArgs e)

@@ -39,9 +39,9 @@ namespace UnnamedPodcastLibrary
 			// why loading stored data substitutes "<no title>".
 			if (string.IsNullOrEmpty(uniqueId))
 				throw new ArgumentException("uniqueId");
-			if (downloadUrl == (Uri)null)
+			if (downloadUrl == null)
 				throw new ArgumentException("downloadUrl");
-			if (feed == (Uri)null)
+			if (feed == null)
 				throw new ArgumentException("feed");
 			if (string.IsNullOrEmpty(episodeTitle))
 				throw new ArgumentException("episodeTitle");
@@ -134,7 +134,7 @@ namespace UnnamedPodcastLibrary
 		public override bool Equals(object obj)
 		{
 			var that = obj as Episode;
-			if (that == (Episode)null) return false;
+			if (that == null) return false;
 			return Equals(that);
 		}
 		/// <summary>

@@ -59,7 +59,7 @@ namespace UnnamedPodcastLibrary
 		public override bool Equals(object obj)
 		{
 			var that = obj as Feed;
-			if (that == (Feed)null) return false;
+			if (that == null) return false;
 			return Equals(that);
 		}
 		/// <summary>
@@ -68,7 +68,7 @@ namespace UnnamedPodcastLibrary
 		/// </summary>
 		public bool Equals(Feed other)
 		{
-			if (other == (Feed)null) return false;
+			if (other == null) return false;
 			if (ReferenceEquals(this, other)) return true;
 			return DownloadUrl.OriginalString.Equals(other.DownloadUrl.OriginalString, StringComparison.OrdinalIgnoreCase);
 		}

@@ -506,7 +506,7 @@ namespace UnnamedPodcastLibrary
             IEnumerable<char> extraProblemCharacters = ".:";
 
             string sanitized = s;
-            var charsToRemove = Path.GetInvalidFileNameChars().Cast<char>()
+            var charsToRemove = Path.GetInvalidFileNameChars()
                 .Concat(Path.GetInvalidPathChars()).Concat(extraProblemCharacters);
 
             foreach (var c in charsToRemove)

@@ -82,7 +82,7 @@ namespace UnnamedPodcastLibrary
 		internal void RemoveEpisode(Episode episode)
 		{
 			var feed = FindFeed(episode.Feed);
-			if (feed != (Feed)null && feed.Episodes.Contains(episode))
+			if (feed != null && feed.Episodes.Contains(episode))
 			{
 				feed.Episodes.Remove(episode);
 				Save();
@@ -148,7 +148,7 @@ namespace UnnamedPodcastLibrary
 									select new XElement("Feed",
 										new XAttribute("DownloadUrl", feed.DownloadUrl),
 										new XAttribute("title", feed.Title ?? string.Empty),
-										new XAttribute("ImageUrl", feed.ImageUrl == (Uri)null ? string.Empty : feed.ImageUrl.OriginalString),
+										new XAttribute("ImageUrl", feed.ImageUrl == null ? string.Empty : feed.ImageUrl.OriginalString),
 										new XElement("Episodes",
 											from episode in feed.Episodes
 											select new XElement("Episode",
