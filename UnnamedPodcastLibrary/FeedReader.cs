@@ -62,20 +62,19 @@ namespace UnnamedPodcastLibrary
 					FeedTitle = feedTitle,
 					Description = item.Element("description") != null && item.Element("description").Value != null ? item.Element("description").Value : string.Empty,
 					FileSize = GetEnclosureLength(item.Element("enclosure")),
-					FileType = item.Element("enclosure").Attribute("type") == null ? "" : item.Element("enclosure").Attribute("type").Value
+					FileType = item.Element("enclosure").Attribute("type") == null ? Episode.FileTypeUnknown : item.Element("enclosure").Attribute("type").Value
 				};
 		}
 
 		/// <summary>
-		/// Returns -1 when the length attribute is missing or not a valid long, which matches
-		/// Episode.FileSizeUnknown.
+		/// Returns Episode.FileSizeUnknown when the length attribute is missing or not a valid long.
 		/// </summary>
 		private static long GetEnclosureLength(XElement enclosure)
 		{
-			long result = -1;
+			long result = Episode.FileSizeUnknown;
 			if (enclosure.Attribute("length") == null)
 				return result;
-			return long.TryParse(enclosure.Attribute("length").Value, out result) ? result : -1;
+			return long.TryParse(enclosure.Attribute("length").Value, out result) ? result : Episode.FileSizeUnknown;
 		}
 
 		/// <summary>

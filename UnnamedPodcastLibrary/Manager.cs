@@ -901,8 +901,8 @@ namespace UnnamedPodcastLibrary
         private bool IsCompleteDownload(Episode episode, string localFileName)
         {
             var episodeFile = new FileInfo(localFileName);
-            // A FileSize of -1 means the size is unknown, and any length is accepted as complete.
-            return episode.FileSize == -1 || episode.FileSize == episodeFile.Length;
+            // An unknown FileSize accepts any length as complete.
+            return episode.FileSize == Episode.FileSizeUnknown || episode.FileSize == episodeFile.Length;
         }
 
         private bool IsImageFile(string localFileName)
