@@ -272,7 +272,7 @@ namespace PodcastDownloader
                 _syncProgressBar.Minimum = 0;
                 _syncProgressBar.Maximum = 100;
                 _syncProgressBar.Step = 1;
-                // _sync.Count is read when SyncStart arrives, before any SyncFileSuccess removes
+                // _sync.Count is read when SyncStarted arrives, before any SyncFileSuccess removes
                 // entries, so it is the number of files queued for this run.
                 _syncProgressLabel.Text = string.Format("Syncing {0} files to {1}...", _sync.Count,
                                                         _manager.SyncDirectory);
@@ -445,7 +445,7 @@ namespace PodcastDownloader
                                                        DefaultExt = "opml",
                                                        Filter = "Feed Export File (*.opml)|*.opml",
                                                        InitialDirectory =
-                                                           System.Environment.GetFolderPath(
+                                                           Environment.GetFolderPath(
                                                            Environment.SpecialFolder.Personal)
                                                    })
             {

@@ -819,7 +819,7 @@ namespace UnnamedPodcastLibrary
         {
             while (_downloadQueue != null)
             {
-                System.Threading.Thread.Sleep(DownloadThreadIdleMilliseconds);
+                Thread.Sleep(DownloadThreadIdleMilliseconds);
 
                 Job job = null;
                 int queueSize = 0;
@@ -914,7 +914,7 @@ namespace UnnamedPodcastLibrary
         {
             while (_postProcessQueue != null)
             {
-                System.Threading.Thread.Sleep(ProcessThreadIdleMilliseconds);
+                Thread.Sleep(ProcessThreadIdleMilliseconds);
 
                 Job job = null;
                 lock (_postProcessQueueLock)
